@@ -60,6 +60,12 @@ public class TransformCarControllerAI : MonoBehaviour
 	}
 
 
+	// The car drives itself each frame: no steering, no brake, so at MaxSpeed.
+	void Update()
+	{
+		Move (0, 0);
+	}
+
 	public void Move(float steerInput, float accelBrakeInput)
 	{	
 		//Move Forwards
