@@ -188,11 +188,12 @@ public class JobTests
     [Fact]
     public void FreeGamesShowTheLocalWindowOrTheNetworksPage()
     {
-        Do("Canvas OnFreeGames");
-        Assert.True(UI.moreGamesWindow.activeSelf);
-        // One click in three asks the network, whose page is cached by the first ask.
+        // One click in three asks the network: its page is cached by the first ask, which opens the window.
         for (int i = 0; i < 100 && !said.ToString().Contains("more apps"); i++)
-            Do("Canvas OnFreeGames");
+        {
+            var shown = Shown("MoreGames SetActive false", "Canvas OnFreeGames");
+            Assert.True(UI.moreGamesWindow.activeSelf || shown.Contains("more apps"));
+        }
         Assert.Contains("[ad] Chartboost more apps None shows", said.ToString());
     }
 
