@@ -50,12 +50,17 @@ public static class Program
     static void Call(string objectName, string methodName, string argument)
     {
         var target = Named(objectName);
-        var (owner, method) = (target?.GetComponents<Component>().Cast<object>().Append(target) ?? Enumerable.Empty<object>())
+        if (target == null)
+        {
+            Console.WriteLine("no object " + objectName);
+            return;
+        }
+        var (owner, method) = target.GetComponents<Component>().Cast<object>().Append(target)
             .Select(o => (o, o.GetType().GetMethods(Members).FirstOrDefault(m => m.Name == methodName && m.GetParameters().Length == (argument == null ? 0 : 1))))
             .FirstOrDefault(p => p.Item2 != null);
         if (method == null)
         {
-            Console.WriteLine("no " + objectName + " with " + methodName);
+            Console.WriteLine(objectName + " has no " + methodName);
             return;
         }
         var args = argument == null ? null : new[] { Argument(argument, method.GetParameters()[0].ParameterType) };

@@ -178,11 +178,11 @@ namespace UnityEngine
             get => parentTransform;
             set
             {
-                var kept = position;
+                var world = position;
                 parentTransform?.children.Remove(this);
                 parentTransform = value;
                 value?.children.Add(this);
-                position = kept;
+                position = world;
             }
         }
 
