@@ -126,10 +126,11 @@ namespace UnityEngine
         {
             if (destroyed)
                 return;
+            foreach (Transform child in transform.children)
+                child.gameObject.Remove();
+            transform.children.Clear();
             if (activeInHierarchy)
                 Broadcast(false);
-            foreach (Transform child in transform.children.ToList())
-                child.gameObject.Remove();
             foreach (var component in components)
                 component.destroyed = true;
             destroyed = true;
