@@ -156,9 +156,15 @@ public class AdsManager : MonoBehaviour
     public void CacheInterstitialAds()
     {
         if (PlayerPrefs.GetInt("noads", 0) == 1) { return; }
-        interstitial = new InterstitialAd(admobInterstitialID);
-        AdRequest request2 = new AdRequest.Builder().Build();
-        interstitial.LoadAd(request2);
+        // A loaded, unshown interstitial is kept; any other is destroyed before a new one loads.
+        if (interstitial == null || !interstitial.IsLoaded())
+        {
+            if (interstitial != null)
+                interstitial.Destroy();
+            interstitial = new InterstitialAd(admobInterstitialID);
+            AdRequest request2 = new AdRequest.Builder().Build();
+            interstitial.LoadAd(request2);
+        }
         Chartboost.cacheInterstitial("None");
     }
 

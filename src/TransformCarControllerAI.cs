@@ -137,6 +137,7 @@ public class TransformCarControllerAI : MonoBehaviour
 		carRotation.x = 0;
 		carRotation.y = 0;
 		carRotation.z = 0;
+		carRotation.w = 1;
 	}//end of calc speed
 
 	//This one calculates our Steering!
@@ -154,11 +155,14 @@ public class TransformCarControllerAI : MonoBehaviour
 	void OnCollisionEnter(Collision coll){
 		if (coll.collider.name.Contains ("Car")) {
 			Debug.Log(coll.collider.name);
-			// Reverses an in-progress lane change; a car that is not changing lane stays at 0.
+			// Reverses an in-progress lane change back to the lane it left; a car that is not changing
+			// lane stays at 0.
+			lane += ChangingLane;
 			ChangingLane = 0 - ChangingLane;
 		}
-		// Hitting the player forces an immediate new lane decision.
+		// Hitting the player forces an immediate new lane decision, which replaces the scheduled one.
 		if(coll.collider.tag.Contains("Player")){
+			CancelInvoke("DecideLaneChanging");
 			DecideLaneChanging ();
 		}
 	}

@@ -1,5 +1,5 @@
 // Stand-in for the Google Mobile Ads SDK (GoogleMobileAds.Api): an ad service, not rebuilt. It prints
-// what a phone would show; an ad loads at once and a loaded interstitial is used up when shown.
+// what a phone would show or load; an ad loads at once and a loaded interstitial is used up when shown.
 using System;
 
 namespace GoogleMobileAds.Api
@@ -37,7 +37,11 @@ namespace GoogleMobileAds.Api
 
         public InterstitialAd(string adUnitId) { }
 
-        public void LoadAd(AdRequest request) => loaded = true;
+        public void LoadAd(AdRequest request)
+        {
+            loaded = true;
+            Console.WriteLine("[ad] AdMob interstitial loads");
+        }
 
         public bool IsLoaded() => loaded;
 
@@ -46,5 +50,7 @@ namespace GoogleMobileAds.Api
             loaded = false;
             Console.WriteLine("[ad] AdMob interstitial shows");
         }
+
+        public void Destroy() => Console.WriteLine("[ad] AdMob interstitial is destroyed");
     }
 }

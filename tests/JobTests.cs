@@ -267,6 +267,9 @@ public class JobTests
         var second = Shown("Canvas OnGameOverClick");
         Assert.Contains("[dialog]", second);
         Assert.DoesNotContain("[ad]", second);
+        // A loaded interstitial that was not shown is kept, and any replaced one is destroyed.
+        var ads = said.ToString();
+        Assert.Equal(1, ads.Split("[ad] AdMob interstitial loads").Length - ads.Split("[ad] AdMob interstitial is destroyed").Length);
 
         PlayerPrefs.SetInt("_isRated", 1);
         Launch();
@@ -297,6 +300,7 @@ public class JobTests
         for (int i = 0; i < 4; i++)
         {
             Assert.Equal(lanes[i], Traffic(i + 1).transform.position.x);
+            Assert.Equal(Quaternion.identity, Traffic(i + 1).transform.rotation);
             Assert.Equal(before[i] + 5f * Traffic(i + 1).MaxSpeed, Traffic(i + 1).transform.position.z, 1);
         }
     }
@@ -330,7 +334,7 @@ public class JobTests
     {
         Do("Canvas OnCarSelection 0");
         Traffic(2).ChangingLane = 1;
-        Do("TrafficCar2 OnCollisionEnter TrafficCar3", "TrafficCar3 OnCollisionEnter TrafficCar2");
+        Do("wait 1", "TrafficCar2 OnCollisionEnter TrafficCar3", "TrafficCar3 OnCollisionEnter TrafficCar2");
         Assert.Equal(-1, Traffic(2).ChangingLane);
         Assert.Equal(0, Traffic(3).ChangingLane);
         Do("TrafficCar1 OnCollisionEnter Racer_1(Clone)");

@@ -218,6 +218,8 @@ namespace UnityEngine
 
         public void Invoke(string methodName, float time) => invokes.Add((this, methodName, Time.time + time));
 
+        public void CancelInvoke(string methodName) => invokes.RemoveAll(i => i.owner == this && i.method == methodName);
+
         public Coroutine StartCoroutine(IEnumerator routine)
         {
             var coroutine = new Coroutine { routine = routine, owner = this };
