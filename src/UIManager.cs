@@ -283,19 +283,19 @@ public class UIManager : MonoBehaviour {
 
 
 	public void SetEnvironmentPrices(){
-		var carList = GameObject.FindGameObjectsWithTag("EnvUI");
-		for (int i = 0; i < carList.Length; i++) 
+		var environmentList = GameObject.FindGameObjectsWithTag("EnvUI");
+		for (int i = 0; i < environmentList.Length; i++) 
 		{
-			int index = int.Parse (carList [i].name.Substring (4, 1))-1;
+			int index = int.Parse (environmentList [i].name.Substring (4, 1))-1;
 
 			Debug.Log ("Index : " + index);
 			if (PlayerPrefs.GetInt ("Environment:" + index, 0) == 1) {
-				carList [i].transform.FindChild ("Image").gameObject.SetActive (false);
+				environmentList [i].transform.FindChild ("Image").gameObject.SetActive (false);
 			}
             else
             {
-				carList [i].transform.FindChild ("Image").gameObject.SetActive (true);
-				carList [i].transform.FindChild ("Image").GetComponentInChildren<Text> ().text = "" + EnvironmentPrices [index];
+				environmentList [i].transform.FindChild ("Image").gameObject.SetActive (true);
+				environmentList [i].transform.FindChild ("Image").GetComponentInChildren<Text> ().text = "" + EnvironmentPrices [index];
 			}
 		}
 
