@@ -22,8 +22,6 @@ public class RateUs : MonoBehaviour {
     [SerializeField]
     private string androidAppID = string.Empty;
 
-    private static Action af;
-
     void Awake()
     {
         // The first instance survives scene loads. Any later copy is destroyed at once, so
