@@ -10,13 +10,13 @@ using Object = UnityEngine.Object;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// The game's jobs, each from a fresh launch, through the example's scenes and the lines a phone would send.
+/// What the game does, each from a fresh launch, through the example's scenes and the lines a phone would send.
 /// </summary>
-public class JobTests
+public class GameTests
 {
     readonly StringWriter said = new StringWriter();
 
-    public JobTests()
+    public GameTests()
     {
         Console.SetOut(said);
         Console.SetIn(new StringReader(""));
